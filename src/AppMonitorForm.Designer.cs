@@ -462,6 +462,7 @@ namespace AppMonitor
             this.textBox1.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.textBox1.Size = new System.Drawing.Size(188, 289);
             this.textBox1.TabIndex = 0;
+            this.textBox1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tbTData_KeyPress);
             // 
             // AppMonitorForm
             // 

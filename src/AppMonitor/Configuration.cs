@@ -24,7 +24,7 @@ namespace AppMonitor {
                 StringBuilder sb;
                 String[] tmp;
 
-                tmp = Application.ExecutablePath.Split('\\');
+                tmp = Application.ExecutablePath.Split(Path.DirectorySeparatorChar);
                 String exe_fname = tmp[tmp.Length - 1];
                 tmp = exe_fname.Split('.');
 
@@ -32,7 +32,7 @@ namespace AppMonitor {
                     #region especificar ruta del conf
                     String localappdata = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     sb = new StringBuilder(localappdata);
-                    sb.Append("\\SelreTra");
+                    sb.Append(Path.DirectorySeparatorChar + "SelreTra");
                     DirectoryInfo di_confs = new DirectoryInfo(sb.ToString());
                     if (!di_confs.Exists)
                         di_confs.Create();
@@ -40,7 +40,7 @@ namespace AppMonitor {
                     Doc = new XmlDocument();
                     Doc.XmlResolver = null;
                     sb = new StringBuilder(di_confs.FullName);
-                    sb.Append('\\');
+                    sb.Append(Path.DirectorySeparatorChar);
                     sb.Append(tmp[0]);
                     sb.Append(".conf");
                     fi_XML = new FileInfo(sb.ToString());
@@ -50,7 +50,7 @@ namespace AppMonitor {
                         Doc.Load(fi_XML.FullName);
                     } else { // no existe
                         sb = new StringBuilder(Application.StartupPath);
-                        sb.Append('\\');
+                        sb.Append(Path.DirectorySeparatorChar);
                         sb.Append(tmp[0]);
                         sb.Append(".conf");
                         FileInfo fi_orig = new FileInfo(sb.ToString());

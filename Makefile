@@ -1,0 +1,22 @@
+# make: builds AppMonitor and the stand-ins; make test: builds and runs the tests; make run: starts AppMonitor
+XVFB = $$([ -n "$$DISPLAY" ] || echo xvfb-run -a)
+STANDINS = MONO_REGISTRY_PATH=$(CURDIR)/bin/registry LD_LIBRARY_PATH=$(CURDIR)/bin
+
+build:
+	xbuild /nologo /verbosity:quiet AppMonitor.csproj
+	gcc -shared -fPIC -O2 -Wall -o bin/libkernel32.so stubs/kernel32.c
+	rm -rf bin/registry && cp -r stubs/registry bin/registry
+
+test: build
+	xbuild /nologo /verbosity:quiet tests/AppMonitor.Tests.csproj
+	cp /usr/lib/nunit/nunit-console.exe /usr/lib/nunit/nunit-console.exe.config tests/bin/
+	data=$$(mktemp -d) && $(STANDINS) XDG_DATA_HOME=$$data xvfb-run -a \
+		mono tests/bin/nunit-console.exe -nologo -noshadow -noresult tests/bin/AppMonitor.Tests.dll; \
+		status=$$?; rm -rf $$data; exit $$status
+
+run: build
+	python3 stubs/ldu.py $(UNITS) > bin/ldu.tty & trap "kill $$!" EXIT; \
+	while [ ! -s bin/ldu.tty ]; do sleep 0.1; done; \
+	COM1=$$(cat bin/ldu.tty) $(STANDINS) $(XVFB) mono bin/AppMonitor.exe
+
+.PHONY: build test run

@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using APISerialPort;
+using NUnit.Framework;
+
+namespace AppMonitor.Tests {
+    // The LDU bus stand-in (stubs/ldu.py) and the program's configuration, as a start of the program finds them
+    internal static class Bus {
+        public static string ProgramName {
+            get { return Path.GetFileName(Application.ExecutablePath).Split('.')[0]; }
+        }
+
+        public static string ConfigurationPath {
+            get {
+                string data = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                return Path.Combine(Path.Combine(data, "SelreTra"), ProgramName + ".conf");
+            }
+        }
+
+        // A new start of the program reads the configuration again; a first start finds no file
+        public static void FreshConfiguration(bool firstStart) {
+            if (firstStart)
+                File.Delete(ConfigurationPath);
+            typeof(Configuration).GetField("Doc", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        // Starts ldu.py and points the port variable (COM1, ...) at its terminal
+        public static Process Start(string port) {
+            string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../stubs/ldu.py");
+            ProcessStartInfo start = new ProcessStartInfo("python3", script);
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            Process ldu = Process.Start(start);
+            Environment.SetEnvironmentVariable(port, ldu.StandardOutput.ReadLine());
+            return ldu;
+        }
+
+        public static bool WaitFor(Func<bool> done, int seconds) {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end) {
+                if (done())
+                    return true;
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+    }
+
+    [TestFixture]
+    public class JobsTests {
+        private static readonly Regex Row = new Regex(@"^\d\d-\d\d-\d{4},\d\d:\d\d:\d\d,-?[\d.]+,-?[\d.]+$");
+        private Process ldu;
+        private AppMonitorForm form;
+        private string csv;
+
+        [TestFixtureSetUp]
+        public void StartBus() {
+            ldu = Bus.Start("COM1");
+        }
+
+        [TestFixtureTearDown]
+        public void StopBus() {
+            ldu.Kill();
+        }
+
+        [SetUp]
+        public void StartProgram() {
+            Bus.FreshConfiguration(true);
+            form = new AppMonitorForm();
+            form.Show();
+            csv = Path.GetTempFileName();
+            File.Delete(csv);
+        }
+
+        [TearDown]
+        public void CloseProgram() {
+            if (!form.IsDisposed)
+                Get<ToolStripMenuItem>("exitToolStripMenuItem").PerformClick();
+            File.Delete(csv);
+        }
+
+        private T Get<T>(string field) {
+            return (T)typeof(AppMonitorForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        private void Set(string field, object value) {
+            typeof(AppMonitorForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, value);
+        }
+
+        private CheckedListBox Commands {
+            get { return Get<CheckedListBox>("clbCmdList"); }
+        }
+
+        private void Tick(params string[] commands) {
+            for (int i = 0; i < Commands.Items.Count; i++)
+                Commands.SetItemChecked(i, commands.Contains(((Command)Commands.Items[i]).Cmd));
+        }
+
+        // What File > New sets, then the unit that Check would list, the commands and the times
+        private void NewRecording(string measureTime, string interval, params string[] commands) {
+            Set("Recorder", new MyRecorder(new FileInfo(csv)));
+            Set("LoggingData", new List<string>());
+            Get<Button>("btStart").Enabled = true;
+            Get<CheckedListBox>("clbUnits").Items.Add(new ScanUnit(1, "LDU1:68 V1.0"), true);
+            Get<ToolStripComboBox>("portSpeedToolStripComboBox").SelectedItem = 38400;
+            Get<TextBox>("tbMeasuretime").Text = measureTime;
+            Get<TextBox>("tbInterval").Text = interval;
+            Tick(commands);
+        }
+
+        // Presses a button and closes the warning it may show; returns the warning's caption
+        private string Press(string button) {
+            string warning = null;
+            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+            closer.Interval = 100;
+            closer.Tick += delegate {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray()) {
+                    if (open != form) {
+                        warning = open.Text;
+                        open.Close();
+                    }
+                }
+            };
+            closer.Start();
+            Get<Button>(button).PerformClick();
+            closer.Stop();
+            return warning;
+        }
+
+        private string[] Rows() {
+            return File.ReadAllLines(csv);
+        }
+
+        private bool Closed() {
+            return Get<MyRecorder>("Recorder") == null;
+        }
+
+        [Test]
+        public void StartShowsPortsSpeedsSettingsAndCommands() {
+            Assert.AreEqual(new object[] { "COM1", "COM2" }, Get<ToolStripComboBox>("portNameToolStripComboBox").Items.Cast<object>().ToArray());
+            Assert.AreEqual(new object[] { 4800, 9600, 19200, 38400, 57600, 115200, 230400 },
+                Get<ToolStripComboBox>("portSpeedToolStripComboBox").Items.Cast<object>().ToArray());
+            Assert.AreEqual("01:00:00", Get<TextBox>("tbMeasuretime").Text);
+            Assert.AreEqual("00:00:20", Get<TextBox>("tbInterval").Text);
+            Assert.AreEqual(7, Commands.Items.Count);
+            Assert.AreEqual(new string[] { "GN" }, Commands.CheckedItems.Cast<Command>().Select(c => c.Cmd).ToArray());
+            string saved = File.ReadAllText(Bus.ConfigurationPath);
+            StringAssert.Contains("<MeasureInterval>00:00:20</MeasureInterval>", saved);
+            StringAssert.Contains("<Commands>GN</Commands>", saved);
+        }
+
+        [Test]
+        public void CheckListsAnsweringUnitsAndTicksKnownTypes() {
+            Get<ToolStripComboBox>("portSpeedToolStripComboBox").SelectedItem = 38400;
+            Press("btCheck");
+            Assert.IsTrue(Bus.WaitFor(() => Get<Button>("btCheck").Enabled, 60));
+            CheckedListBox units = Get<CheckedListBox>("clbUnits");
+            Assert.AreEqual(new string[] { "[01]=LDU1:68 V1.0", "[02]=LDU2:69 V1.0", "[07]=LDU7:40 V1.0" },
+                units.Items.Cast<object>().Select(u => u.ToString()).ToArray());
+            Assert.AreEqual(new int[] { 0, 1 }, units.CheckedIndices.Cast<int>().ToArray());
+            StringAssert.Contains("OP7= OK, ID= LDU7:40 V1.0", Get<TextBox>("textBox1").Text);
+            Assert.AreEqual("127", Get<Label>("lbCurrentAddr").Text);
+            StringAssert.Contains("<SerialSetting>COM1,38400</SerialSetting>", File.ReadAllText(Bus.ConfigurationPath));
+        }
+
+        [Test]
+        public void SettingsAreReadBackAtTheNextStart() {
+            Get<ToolStripComboBox>("portSpeedToolStripComboBox").SelectedItem = 230400;
+            Get<TextBox>("tbMeasuretime").Text = "00:30:00";
+            Tick("GG", "GN");
+            Press("btCheck");
+            Assert.IsTrue(Bus.WaitFor(() => Get<Button>("btCheck").Enabled, 60));
+            form.Close();
+            Bus.FreshConfiguration(false);
+            form = new AppMonitorForm();
+            Assert.AreEqual(230400, Get<ToolStripComboBox>("portSpeedToolStripComboBox").SelectedItem);
+            Assert.AreEqual("00:30:00", Get<TextBox>("tbMeasuretime").Text);
+            Assert.AreEqual(new string[] { "GG", "GN" }, Commands.CheckedItems.Cast<Command>().Select(c => c.Cmd).ToArray());
+        }
+
+        [Test]
+        public void StartRecordsRowsAndClosesAtTheEndOfTheMeasureTime() {
+            NewRecording("00:00:10", "00:00:10", "GG", "GN");
+            Press("btStart");
+            Assert.IsTrue(Bus.WaitFor(Closed, 30));
+            Assert.AreEqual(1, Rows().Length);
+            StringAssert.IsMatch(Row.ToString(), Rows()[0]);
+            Assert.AreEqual("1", Get<TextBox>("tbCount").Text);
+            Assert.IsFalse(Get<Button>("btStart").Enabled);
+            StringAssert.Contains("<Commands>GG,GN</Commands>", File.ReadAllText(Bus.ConfigurationPath));
+        }
+
+        [Test]
+        public void StartRefusesWithoutUnitAndSgBesideAnotherCommand() {
+            NewRecording("01:00:00", "00:00:01", "GN");
+            Get<CheckedListBox>("clbUnits").SetItemChecked(0, false);
+            Assert.AreEqual("Command List Problem", Press("btStart"));
+            Get<CheckedListBox>("clbUnits").SetItemChecked(0, true);
+            Tick("SG", "GN");
+            Assert.AreEqual("Command List Problem", Press("btStart"));
+            Assert.IsFalse(Get<bool>("Recording"));
+
+            Tick("SG");
+            Assert.IsNull(Press("btStart"));
+            Assert.IsTrue(Get<bool>("Recording"));
+            Assert.AreEqual("00:00:10", Get<TextBox>("tbInterval").Text);
+        }
+
+        [Test]
+        public void PauseStopsSamplingAndStartResumesOnTheSameFile() {
+            NewRecording("01:00:00", "00:00:10", "GG", "GN");
+            Press("btStart");
+            Press("btPause");
+            Assert.IsFalse(Bus.WaitFor(() => Rows().Length > 0, 12));
+            Press("btStart");
+            Assert.IsTrue(Bus.WaitFor(() => Rows().Length == 1, 12));
+            StringAssert.IsMatch(Row.ToString(), Rows()[0]);
+        }
+
+        [Test]
+        public void StopWhileRecordingClosesAfterTheSample() {
+            NewRecording("01:00:00", "00:00:10", "GG", "GN");
+            Press("btStart");
+            Press("btStop");
+            Assert.IsFalse(Closed());
+            Assert.IsTrue(Bus.WaitFor(Closed, 15));
+            Assert.AreEqual(1, Rows().Length);
+        }
+
+        [Test]
+        public void KeysTypedInResponsesReachThePort() {
+            NewRecording("01:00:00", "00:00:10", "GN");
+            Press("btStart");
+            Press("btPause");
+            AutoResetEvent answered = Get<AutoResetEvent>("RxEvent");
+            answered.Reset();
+            MethodInfo keyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (char key in "OP1\r")
+                keyPress.Invoke(Get<TextBox>("textBox1"), new object[] { new KeyPressEventArgs(key) });
+            Assert.IsTrue(Bus.WaitFor(() => answered.WaitOne(0), 5));
+        }
+
+        [Test]
+        public void FileCloseEndsTheRecordingAndExitClosesTheWindow() {
+            NewRecording("01:00:00", "00:00:10", "GN");
+            Press("btStart");
+            Get<ToolStripMenuItem>("closeToolStripMenuItem").PerformClick();
+            Assert.IsTrue(Closed());
+            Assert.IsNull(Get<SerialPort>("sp"));
+            Assert.IsFalse(Get<Button>("btStart").Enabled || Get<Button>("btPause").Enabled || Get<Button>("btStop").Enabled);
+            Assert.IsTrue(Get<Button>("btCheck").Enabled);
+            Get<ToolStripMenuItem>("exitToolStripMenuItem").PerformClick();
+            Assert.IsTrue(form.IsDisposed);
+        }
+    }
+
+    [TestFixture]
+    public class SerialPortTests {
+        private Process ldu;
+
+        [TestFixtureSetUp]
+        public void StartBus() {
+            ldu = Bus.Start("COM1");
+        }
+
+        [TestFixtureTearDown]
+        public void StopBus() {
+            ldu.Kill();
+        }
+
+        private static string Received(StringBuilder rx, Action send, string expected) {
+            send();
+            Bus.WaitFor(() => { lock (rx) return rx.ToString().Contains(expected); }, 5);
+            lock (rx) return rx.ToString();
+        }
+
+        [Test]
+        public void OpensWritesAndReceives() {
+            SerialPort port = new SerialPort("COM1", 9600);
+            StringBuilder rx = new StringBuilder();
+            port.ReceivedEvent += delegate(object sender, byte[] data, SerialReceivedEventArgs e) {
+                lock (rx) rx.Append(Encoding.ASCII.GetString(data));
+            };
+            Assert.IsTrue(port.Open());
+            port.NewLine = "\r\n";
+            StringAssert.Contains("OK\r\n", Received(rx, () => port.WriteLine("OP2"), "OK\r\n"));
+            port.BaudRate = 19200;
+            byte[] id = Encoding.ASCII.GetBytes("xxID\r");
+            StringAssert.Contains("LDU2:69", Received(rx, () => port.Write(id, 2, 3), "LDU2:69"));
+            Assert.IsTrue(port.Close());
+            Assert.IsFalse(port.IsOpen);
+        }
+
+        [Test]
+        public void OpenOfAPortThatDoesNotExistThrows() {
+            Environment.SetEnvironmentVariable("COM9", null);
+            Assert.Catch<Exception>(delegate { new SerialPort("COM9").Open(); });
+        }
+
+        [Test]
+        public void ErrorEventWhenTheDeviceGoesAway() {
+            Process gone = Bus.Start("COM2");
+            SerialPort port = new SerialPort("COM2");
+            ManualResetEvent failed = new ManualResetEvent(false);
+            port.ErrorEvent += delegate { failed.Set(); };
+            port.Open();
+            Assert.IsFalse(failed.WaitOne(200));
+            gone.Kill();
+            Assert.IsTrue(failed.WaitOne(5000));
+            port.Close();
+        }
+    }
+}
