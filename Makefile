@@ -17,6 +17,6 @@ test: build
 run: build
 	python3 stubs/ldu.py $(UNITS) > bin/ldu.tty & trap "kill $$!" EXIT; \
 	while [ ! -s bin/ldu.tty ]; do sleep 0.1; done; \
-	COM1=$$(cat bin/ldu.tty) $(STANDINS) $(XVFB) mono bin/AppMonitor.exe
+	COM1=$$(cat bin/ldu.tty) FONTCONFIG_FILE=$(CURDIR)/stubs/fonts.conf $(STANDINS) $(XVFB) mono bin/AppMonitor.exe
 
 .PHONY: build test run

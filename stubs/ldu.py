@@ -3,7 +3,8 @@
 
 Opens a pseudo-terminal, prints the path of its terminal end and answers there as the units
 would: OP<n> selects unit n ("OK", silence when no unit has that address); the selected unit
-answers ID, GN/SN, GG/SG, GS, IS and GH; HW (no answer) latches every unit's net value for GH.
+answers ID, GN/SN, GG/SG, GS, IS and GH; HW (no answer) latches every unit's net value, which
+GH gives (no answer before the first HW).
 Lines end CR LF; commands may end with CR, LF or both.
 
 Usage: ldu.py [address:type ...]   (default: 1:68 2:69 7:40)
@@ -20,7 +21,7 @@ class Unit:
         self.address, self.kind = address, kind
         self.gross = random.uniform(1000.0, 2000.0)
         self.tare = 100.0
-        self.latched = self.net()
+        self.latched = None  # until HW
 
     def read(self):
         self.gross += random.uniform(-5.0, 5.0)
@@ -40,7 +41,7 @@ class Unit:
             return "S%d" % int(self.read() * 10)
         if command == "IS":
             return "S:0"
-        if command == "GH":
+        if command == "GH" and self.latched is not None:
             return "N%.1f" % self.latched
         return None
 

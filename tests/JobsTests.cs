@@ -110,7 +110,7 @@ namespace AppMonitor.Tests {
             Set("Recorder", new MyRecorder(new FileInfo(csv)));
             Set("LoggingData", new List<string>());
             Get<Button>("btStart").Enabled = true;
-            Get<CheckedListBox>("clbUnits").Items.Add(new ScanUnit(1, "LDU1:68 V1.0"), true);
+            Get<CheckedListBox>("clbUnits").Items.Add(new ScanUnit(2, "LDU2:69 V1.0"), true);
             Get<ToolStripComboBox>("portSpeedToolStripComboBox").SelectedItem = 38400;
             Get<TextBox>("tbMeasuretime").Text = measureTime;
             Get<TextBox>("tbInterval").Text = interval;
@@ -189,14 +189,14 @@ namespace AppMonitor.Tests {
 
         [Test]
         public void StartRecordsRowsAndClosesAtTheEndOfTheMeasureTime() {
-            NewRecording("00:00:10", "00:00:10", "GG", "GN");
+            NewRecording("00:00:10", "00:00:10", "GH", "GN");
             Press("btStart");
             Assert.IsTrue(Bus.WaitFor(Closed, 30));
             Assert.AreEqual(1, Rows().Length);
             StringAssert.IsMatch(Row.ToString(), Rows()[0]);
             Assert.AreEqual("1", Get<TextBox>("tbCount").Text);
             Assert.IsFalse(Get<Button>("btStart").Enabled);
-            StringAssert.Contains("<Commands>GG,GN</Commands>", File.ReadAllText(Bus.ConfigurationPath));
+            StringAssert.Contains("<Commands>GH,GN</Commands>", File.ReadAllText(Bus.ConfigurationPath));
         }
 
         [Test]
@@ -244,7 +244,7 @@ namespace AppMonitor.Tests {
             AutoResetEvent answered = Get<AutoResetEvent>("RxEvent");
             answered.Reset();
             MethodInfo keyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
-            foreach (char key in "OP1\r")
+            foreach (char key in "OP2\r")
                 keyPress.Invoke(Get<TextBox>("textBox1"), new object[] { new KeyPressEventArgs(key) });
             Assert.IsTrue(Bus.WaitFor(() => answered.WaitOne(0), 5));
         }
