@@ -55,22 +55,27 @@ namespace AppMonitor.Tests {
         }
     }
 
-    [TestFixture]
-    public class JobsTests {
-        private static readonly Regex Row = new Regex(@"^\d\d-\d\d-\d{4},\d\d:\d\d:\d\d,-?[\d.]+,-?[\d.]+$");
+    // COM1 is the LDU bus for every test
+    [SetUpFixture]
+    public class BusOnCom1 {
         private Process ldu;
-        private AppMonitorForm form;
-        private string csv;
 
-        [TestFixtureSetUp]
+        [SetUp]
         public void StartBus() {
             ldu = Bus.Start("COM1");
         }
 
-        [TestFixtureTearDown]
+        [TearDown]
         public void StopBus() {
             ldu.Kill();
         }
+    }
+
+    [TestFixture]
+    public class JobsTests {
+        private static readonly Regex Row = new Regex(@"^\d\d-\d\d-\d{4},\d\d:\d\d:\d\d,-?[\d.]+,-?[\d.]+$");
+        private AppMonitorForm form;
+        private string csv;
 
         [SetUp]
         public void StartProgram() {
@@ -265,18 +270,6 @@ namespace AppMonitor.Tests {
 
     [TestFixture]
     public class SerialPortTests {
-        private Process ldu;
-
-        [TestFixtureSetUp]
-        public void StartBus() {
-            ldu = Bus.Start("COM1");
-        }
-
-        [TestFixtureTearDown]
-        public void StopBus() {
-            ldu.Kill();
-        }
-
         private static string Received(StringBuilder rx, Action send, string expected) {
             send();
             Bus.WaitFor(() => { lock (rx) return rx.ToString().Contains(expected); }, 5);

@@ -96,19 +96,27 @@ namespace APISerialPort {
             flags = (flags & ~(mask << shift)) | ((value & mask) << shift);
         }
 
-        public bool fBinary { get { return GetBits(0, 1) != 0; } set { SetBits(0, 1, value ? 1u : 0u); } }
-        public bool fParity { get { return GetBits(1, 1) != 0; } set { SetBits(1, 1, value ? 1u : 0u); } }
-        public bool fOutxCtsFlow { get { return GetBits(2, 1) != 0; } set { SetBits(2, 1, value ? 1u : 0u); } }
-        public bool fOutxDsrFlow { get { return GetBits(3, 1) != 0; } set { SetBits(3, 1, value ? 1u : 0u); } }
+        private bool GetFlag(int bit) {
+            return GetBits(bit, 1) != 0;
+        }
+
+        private void SetFlag(int bit, bool value) {
+            SetBits(bit, 1, value ? 1u : 0u);
+        }
+
+        public bool fBinary { get { return GetFlag(0); } set { SetFlag(0, value); } }
+        public bool fParity { get { return GetFlag(1); } set { SetFlag(1, value); } }
+        public bool fOutxCtsFlow { get { return GetFlag(2); } set { SetFlag(2, value); } }
+        public bool fOutxDsrFlow { get { return GetFlag(3); } set { SetFlag(3, value); } }
         public DtrControlFlags fDtrControl { get { return (DtrControlFlags)GetBits(4, 3); } set { SetBits(4, 3, (uint)value); } }
-        public bool fDsrSensitivity { get { return GetBits(6, 1) != 0; } set { SetBits(6, 1, value ? 1u : 0u); } }
-        public bool fTXContinueOnXoff { get { return GetBits(7, 1) != 0; } set { SetBits(7, 1, value ? 1u : 0u); } }
-        public bool fOutX { get { return GetBits(8, 1) != 0; } set { SetBits(8, 1, value ? 1u : 0u); } }
-        public bool fInX { get { return GetBits(9, 1) != 0; } set { SetBits(9, 1, value ? 1u : 0u); } }
-        public bool fErrorChar { get { return GetBits(10, 1) != 0; } set { SetBits(10, 1, value ? 1u : 0u); } }
-        public bool fNull { get { return GetBits(11, 1) != 0; } set { SetBits(11, 1, value ? 1u : 0u); } }
+        public bool fDsrSensitivity { get { return GetFlag(6); } set { SetFlag(6, value); } }
+        public bool fTXContinueOnXoff { get { return GetFlag(7); } set { SetFlag(7, value); } }
+        public bool fOutX { get { return GetFlag(8); } set { SetFlag(8, value); } }
+        public bool fInX { get { return GetFlag(9); } set { SetFlag(9, value); } }
+        public bool fErrorChar { get { return GetFlag(10); } set { SetFlag(10, value); } }
+        public bool fNull { get { return GetFlag(11); } set { SetFlag(11, value); } }
         public RtsControlFlags fRtsControl { get { return (RtsControlFlags)GetBits(12, 3); } set { SetBits(12, 3, (uint)value); } }
-        public bool fAbortOnError { get { return GetBits(14, 1) != 0; } set { SetBits(14, 1, value ? 1u : 0u); } }
+        public bool fAbortOnError { get { return GetFlag(14); } set { SetFlag(14, value); } }
     }
 
     // The Win32 serial calls of kernel32 ("kernel32" rather than "kernel32.dll": Mono maps that name to itself)
