@@ -9,13 +9,14 @@ build:
 
 test: build
 	xbuild /nologo /verbosity:quiet tests/AppMonitor.Tests.csproj
+	# the runner beside the tests, so that the program's folder (Application.StartupPath) holds AppMonitor.exe
 	cp /usr/lib/nunit/nunit-console.exe /usr/lib/nunit/nunit-console.exe.config tests/bin/
 	data=$$(mktemp -d) && $(STANDINS) XDG_DATA_HOME=$$data xvfb-run -a \
 		mono tests/bin/nunit-console.exe -nologo -noshadow -noresult tests/bin/AppMonitor.Tests.dll; \
 		status=$$?; rm -rf $$data; exit $$status
 
 run: build
-	python3 stubs/ldu.py $(UNITS) > bin/ldu.tty & trap "kill $$!" EXIT; \
+	rm -f bin/ldu.tty; python3 stubs/ldu.py $(UNITS) > bin/ldu.tty & trap "kill $$!" EXIT; \
 	while [ ! -s bin/ldu.tty ]; do sleep 0.1; done; \
 	COM1=$$(cat bin/ldu.tty) FONTCONFIG_FILE=$(CURDIR)/stubs/fonts.conf $(STANDINS) $(XVFB) mono bin/AppMonitor.exe
 
