@@ -127,11 +127,10 @@ BOOL ReadFile(intptr_t h, uint8_t *buffer, DWORD count, DWORD *read_count, void 
     long long total = (long long)ct->ReadTotalTimeoutMultiplier * count + ct->ReadTotalTimeoutConstant;
     long long deadline = now_ms() + total;
     while (*read_count < count) {
-        int wait = total == 0 ? -1 : (int)(deadline - now_ms());
+        long long left = deadline - now_ms();
+        int wait = total == 0 ? -1 : left > 0 ? (int)left : 0;
         if (*read_count > 0 && ct->ReadIntervalTimeout != 0 && (wait < 0 || wait > (int)ct->ReadIntervalTimeout))
             wait = (int)ct->ReadIntervalTimeout;
-        if (total != 0 && wait < 0)
-            wait = 0;
         struct pollfd p = {(int)h, POLLIN, 0};
         if (poll(&p, 1, wait) <= 0)
             break;
