@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using APISerialPort;
@@ -73,7 +72,7 @@ namespace AppMonitor.Tests {
 
     [TestFixture]
     public class JobsTests {
-        private static readonly Regex Row = new Regex(@"^\d\d-\d\d-\d{4},\d\d:\d\d:\d\d,-?[\d.]+,-?[\d.]+$");
+        private const string Row = @"^\d\d-\d\d-\d{4},\d\d:\d\d:\d\d,-?[\d.]+,-?[\d.]+$";
         private AppMonitorForm form;
         private string csv;
 
@@ -198,7 +197,7 @@ namespace AppMonitor.Tests {
             Press("btStart");
             Assert.IsTrue(Bus.WaitFor(Closed, 30));
             Assert.AreEqual(1, Rows().Length);
-            StringAssert.IsMatch(Row.ToString(), Rows()[0]);
+            StringAssert.IsMatch(Row, Rows()[0]);
             Assert.AreEqual("1", Get<TextBox>("tbCount").Text);
             Assert.IsFalse(Get<Button>("btStart").Enabled);
             StringAssert.Contains("<Commands>GH,GN</Commands>", File.ReadAllText(Bus.ConfigurationPath));
@@ -228,7 +227,7 @@ namespace AppMonitor.Tests {
             Assert.IsFalse(Bus.WaitFor(() => Rows().Length > 0, 12));
             Press("btStart");
             Assert.IsTrue(Bus.WaitFor(() => Rows().Length == 1, 12));
-            StringAssert.IsMatch(Row.ToString(), Rows()[0]);
+            StringAssert.IsMatch(Row, Rows()[0]);
         }
 
         [Test]
