@@ -104,7 +104,8 @@ BOOL SetCommState(intptr_t h, const DCB *dcb) {
         t.c_cflag |= PARENB | (dcb->Parity == 1 || dcb->Parity == 3 ? PARODD : 0) | (dcb->Parity >= 3 ? CMSPAR : 0);
     if (dcb->StopBits != 0) /* 1.5 and 2 stop bits */
         t.c_cflag |= CSTOPB;
-    return tcsetattr((int)h, TCSANOW, &t) == 0;
+    /* TCSETS, not tcsetattr: a pseudo-terminal drops parity and data size, which tcsetattr would report as EINVAL */
+    return ioctl((int)h, TCSETS, &t) == 0;
 }
 
 BOOL SetCommTimeouts(intptr_t h, const COMMTIMEOUTS *ct) {
