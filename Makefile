@@ -9,8 +9,10 @@ build:
 
 test: build
 	xbuild /nologo /verbosity:quiet tests/AppMonitor.Tests.csproj
-	# the runner beside the tests, so that the program's folder (Application.StartupPath) holds AppMonitor.exe
-	cp /usr/lib/nunit/nunit-console.exe /usr/lib/nunit/nunit-console.exe.config tests/bin/
+	# the runner beside the tests, so that the program's folder (Application.StartupPath) holds AppMonitor.exe;
+	# without NUnit's legacy exception policy, so that an exception on the program's own threads ends the run as it ends the program
+	cp /usr/lib/nunit/nunit-console.exe tests/bin/
+	sed '/legacyUnhandledExceptionPolicy/d' /usr/lib/nunit/nunit-console.exe.config > tests/bin/nunit-console.exe.config
 	data=$$(mktemp -d) && $(STANDINS) XDG_DATA_HOME=$$data xvfb-run -a \
 		mono tests/bin/nunit-console.exe -nologo -noshadow -noresult tests/bin/AppMonitor.Tests.dll; \
 		status=$$?; rm -rf $$data; exit $$status

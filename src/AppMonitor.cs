@@ -56,7 +56,8 @@ namespace AppMonitor
 
             // Setup serial
             portNameToolStripComboBox.Items.AddRange(SerialPort.GetPortNames());
-            portNameToolStripComboBox.SelectedIndex = 0;
+            if (portNameToolStripComboBox.Items.Count > 0)
+                portNameToolStripComboBox.SelectedIndex = 0;
             portSpeedToolStripComboBox.Items.AddRange(new object[] { 4800, 9600, 19200, 38400, 57600, 115200, 230400 });
             portSpeedToolStripComboBox.SelectedIndex = 1;
             SerialSetting = CheckConf("SerialSetting", "COM1,9600");
@@ -140,9 +141,9 @@ namespace AppMonitor
                 tbCount.Text = ( Recorder.Count + 1 ).ToString();
                 MyTime interval = MyTime.Parse(MeasureintervalSetting.InnerText);
                 tbInterval.Text = interval.ToString();
-                if (RecordTimeLeft > interval)
+                if (RecordTimeLeft > TimeToNext)
                 {
-                    RecordTimeLeft -= interval;
+                    RecordTimeLeft -= TimeToNext;
                 }
                 else
                 {
@@ -329,14 +330,15 @@ namespace AppMonitor
 
         private void TakeSample()
         {
-            if (sp == null)
+            SerialPort port = sp;
+            if (port == null)
             {
-                sp = new SerialPort((String)portNameToolStripComboBox.SelectedItem, (int)portSpeedToolStripComboBox.SelectedItem);
-                sp.ReceivedEvent += new SerialReceivedEventHandler(sp_ReceivedEvent);
+                port = sp = new SerialPort((String)portNameToolStripComboBox.SelectedItem, (int)portSpeedToolStripComboBox.SelectedItem);
+                port.ReceivedEvent += new SerialReceivedEventHandler(sp_ReceivedEvent);
             }
-            if (!sp.IsOpen) sp.Open();
+            if (!port.IsOpen) port.Open();
             if (UseHWcommand)
-                sp.WriteLine("HW");
+                port.WriteLine("HW");
 
             ScanUnits = clbUnits.CheckedItems;
             foreach (ScanUnit lu in ScanUnits)
@@ -344,7 +346,7 @@ namespace AppMonitor
                 CurrentAddr = lu.Addr;
                 Invoke(new dSimple(ShowAddr));
                 AppMonitorState = 2;
-                sp.WriteLine("OP" + CurrentAddr.ToString());
+                port.WriteLine("OP" + CurrentAddr.ToString());
                 if (RxEvent.WaitOne(100))
                 {
                     Commands = clbCmdList.CheckedItems;
@@ -352,7 +354,7 @@ namespace AppMonitor
                     {
                         CurrentCmd = Cmd;
                         AppMonitorState = 3;
-                        sp.WriteLine(Cmd.Cmd);
+                        port.WriteLine(Cmd.Cmd);
                         if ( !RxEvent.WaitOne(200) && RxBuffer.Length > 0)
                         {
                             HandleRxData(RxBuffer.ToString());
@@ -370,7 +372,8 @@ namespace AppMonitor
             StartTakeSample vc = (StartTakeSample)ar.AsyncState;
             vc.EndInvoke(ar);
 
-            if (LoggingData.Count > 0)
+            MyRecorder recorder = Recorder;
+            if (LoggingData.Count > 0 && recorder != null)
             {
                 char separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator[0];
                 DateTime t = DateTime.Now;
@@ -394,7 +397,7 @@ namespace AppMonitor
                     fields.Append(separator);
                 };
                 string l = fields.ToString();
-                Recorder.Append(l.Substring(0, l.Length - 1));
+                recorder.Append(l.Substring(0, l.Length - 1));
                 LoggingData = new List<string>();
             }
 
@@ -407,18 +410,19 @@ namespace AppMonitor
 
         private void CheckScan()
         {
-            if (!sp.IsOpen) sp.Open();
-            int ResponseWaitMs = 2000000 / sp.BaudRate;
+            SerialPort port = sp;
+            if (!port.IsOpen) port.Open();
+            int ResponseWaitMs = 2000000 / port.BaudRate;
             for ( int i = 0; i < 128; i++ )
             {
                 CurrentAddr = i;
                 Invoke(new dSimple(ShowAddr));
                 AppMonitorState = 0;
-                sp.WriteLine("OP" + i.ToString());
+                port.WriteLine("OP" + i.ToString());
                 if (RxEvent.WaitOne(ResponseWaitMs))
                 {
                     AppMonitorState = 1;
-                    sp.WriteLine("ID");
+                    port.WriteLine("ID");
                     if ( !RxEvent.WaitOne(ResponseWaitMs) && RxBuffer.Length > 0)
                     {
                         HandleRxData(RxBuffer.ToString());
@@ -426,8 +430,9 @@ namespace AppMonitor
                     }
                 }
             }
-            sp.Close();
-            sp = null;
+            port.Close();
+            if (sp == port)
+                sp = null;
         }
 
         private void ShowAddr()

@@ -42,6 +42,22 @@ namespace AppMonitor.Tests {
             return ldu;
         }
 
+        // Runs a start on a machine without serial ports: a new domain reads the registry again, from an empty one
+        public static void WithoutPorts(CrossAppDomainDelegate start) {
+            string registry = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
+            string empty = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(empty);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", empty);
+            AppDomain machine = AppDomain.CreateDomain("without ports", null, AppDomain.CurrentDomain.SetupInformation);
+            try {
+                machine.DoCallBack(start);
+            } finally {
+                AppDomain.Unload(machine);
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
+                Directory.Delete(empty, true);
+            }
+        }
+
         public static bool WaitFor(Func<bool> done, int seconds) {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end) {
@@ -160,6 +176,14 @@ namespace AppMonitor.Tests {
             string saved = File.ReadAllText(Bus.ConfigurationPath);
             StringAssert.Contains("<MeasureInterval>00:00:20</MeasureInterval>", saved);
             StringAssert.Contains("<Commands>GN</Commands>", saved);
+            Bus.WithoutPorts(StartWithoutPorts);
+        }
+
+        private static void StartWithoutPorts() {
+            using (AppMonitorForm form = new AppMonitorForm()) {
+                FieldInfo ports = typeof(AppMonitorForm).GetField("portNameToolStripComboBox", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.AreEqual(0, ((ToolStripComboBox)ports.GetValue(form)).Items.Count);
+            }
         }
 
         [Test]
@@ -193,7 +217,7 @@ namespace AppMonitor.Tests {
 
         [Test]
         public void StartRecordsRowsAndClosesAtTheEndOfTheMeasureTime() {
-            NewRecording("00:00:10", "00:00:10", "GH", "GN");
+            NewRecording("00:00:10", "00:00:01", "GH", "GN");
             Press("btStart");
             Assert.IsTrue(Bus.WaitFor(Closed, 30));
             Assert.AreEqual(1, Rows().Length);
@@ -256,12 +280,25 @@ namespace AppMonitor.Tests {
         [Test]
         public void FileCloseEndsTheRecordingAndExitClosesTheWindow() {
             NewRecording("01:00:00", "00:00:10", "GN");
+            Get<CheckedListBox>("clbUnits").Items.Add(new ScanUnit(5, "LDU5:72 V1.0"), true);
+            Get<CheckedListBox>("clbUnits").Items.Add(new ScanUnit(6, "LDU6:72 V1.0"), true);
             Press("btStart");
+            // File > Close during a sample, while the missing unit 5 keeps silent: the sample goes on to unit 6 and records nothing
+            Assert.IsTrue(Bus.WaitFor(() => Get<Label>("lbCurrentAddr").Text == "5", 15));
             Get<ToolStripMenuItem>("closeToolStripMenuItem").PerformClick();
             Assert.IsTrue(Closed());
             Assert.IsNull(Get<SerialPort>("sp"));
             Assert.IsFalse(Get<Button>("btStart").Enabled || Get<Button>("btPause").Enabled || Get<Button>("btStop").Enabled);
             Assert.IsTrue(Get<Button>("btCheck").Enabled);
+            Assert.IsTrue(Bus.WaitFor(() => Get<Label>("lbCurrentAddr").Text == "6", 5));
+            Assert.IsFalse(Bus.WaitFor(() => Rows().Length > 0, 1));
+            // and during a scan, which goes on to its last address
+            Get<ToolStripComboBox>("portSpeedToolStripComboBox").SelectedItem = 230400;
+            Press("btCheck");
+            Assert.IsTrue(Bus.WaitFor(() => Get<Label>("lbCurrentAddr").Text == "3", 5));
+            Get<ToolStripMenuItem>("closeToolStripMenuItem").PerformClick();
+            Assert.IsTrue(Bus.WaitFor(() => Get<Label>("lbCurrentAddr").Text == "127", 15));
+            Bus.WaitFor(() => false, 1); // the scan's end
             Get<ToolStripMenuItem>("exitToolStripMenuItem").PerformClick();
             Assert.IsTrue(form.IsDisposed);
         }
@@ -292,10 +329,30 @@ namespace AppMonitor.Tests {
             Assert.IsFalse(port.IsOpen);
         }
 
+        // How many of this process's handles are open on the device
+        private static int HandlesOn(string device) {
+            ProcessStartInfo find = new ProcessStartInfo("find", "/proc/" + Process.GetCurrentProcess().Id + "/fd -lname " + device);
+            find.UseShellExecute = false;
+            find.RedirectStandardOutput = true;
+            using (Process handles = Process.Start(find))
+                return handles.StandardOutput.ReadToEnd().Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
+        }
+
         [Test]
-        public void OpenOfAPortThatDoesNotExistThrows() {
+        public void OpenThrowsWhenThePortIsMissingOrCannotBeSetUp() {
             Environment.SetEnvironmentVariable("COM9", null);
             Assert.Catch<Exception>(delegate { new SerialPort("COM9").Open(); });
+            Bus.WithoutPorts(FirstPortOfNone);
+
+            string device = Environment.GetEnvironmentVariable("COM1");
+            int before = HandlesOn(device);
+            Assert.Throws<CommPortException>(delegate { new SerialPort("COM1", 12345).Open(); });
+            Assert.AreEqual(before, HandlesOn(device));
+        }
+
+        private static void FirstPortOfNone() {
+            SerialPort first = new SerialPort();
+            Assert.Catch<Exception>(delegate { first.Open(); });
         }
 
         [Test]

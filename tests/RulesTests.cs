@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using NUnit.Framework;
@@ -28,6 +29,10 @@ namespace AppMonitor.Tests {
             Assert.IsFalse(minute > new MyTime(60));
             Assert.IsTrue(new MyTime(59) < minute);
             Assert.AreEqual(-1, new MyTime(59).CompareTo(minute));
+            Assert.IsFalse(minute == null);
+            Assert.IsTrue(minute != null);
+            Assert.IsTrue(minute.Equals((object)new MyTime(60)));
+            Assert.IsTrue(new HashSet<MyTime> { new MyTime(60) }.Contains(minute));
         }
     }
 

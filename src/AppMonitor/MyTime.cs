@@ -105,31 +105,31 @@ namespace AppMonitor {
         /// Condicional igual
         /// </summary>
         public static bool operator ==(MyTime t1, MyTime t2) {
-            return (t1.time == t2.time);
+            return Object.Equals(t1, t2);
         }
 
         /// <summary>
         /// Condicional diferente
         /// </summary>
         public static bool operator !=(MyTime t1, MyTime t2) {
-            return (!(t1.time == t2.time));
+            return (!(t1 == t2));
         }
 
 
         #region IEquatable<MyTime> Members
 
         public bool Equals(MyTime other) {
-            return this.time == other.time;
+            return (object)other != null && this.time == other.time;
         }
 
         #endregion
 
         public override bool Equals(object obj) {
-            return base.Equals(obj);
+            return Equals(obj as MyTime);
         }
 
         public override int GetHashCode() {
-            return base.GetHashCode();
+            return time.GetHashCode();
         }
         #region IComparable<MyTime> Members
 

@@ -150,9 +150,9 @@ namespace APISerialPort {
 
         //###### Class Constructor ######
 
-        //The SerialPort first constructor will configure the first port found as 9600,n,8,1!
+        //The SerialPort first constructor will configure the first port found (none: no port name) as 9600,n,8,1!
         public SerialPort()
-            : this(GetPortNames()[0], Consts.InitBaudRate, Consts.InitParity, Consts.InitDataBits, Consts.InitStopBits) {
+            : this(GetPortNames().Length > 0 ? GetPortNames()[0] : null, Consts.InitBaudRate, Consts.InitParity, Consts.InitDataBits, Consts.InitStopBits) {
         }
 
         //The SerialPort second constructor will configure port against the given Port Name
@@ -283,7 +283,8 @@ namespace APISerialPort {
 
 			key=Registry.LocalMachine;
 			key=key.OpenSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM");
-
+			if (key == null)
+				return tmp.ToArray();
 
 			string[] names=key.GetValueNames();
 			for(int i=0;i<=names.GetUpperBound(0);i++)
@@ -414,6 +415,8 @@ namespace APISerialPort {
 					}
 					if(!this.isOpen) 
 					{
+						if (m_CommAPI.CloseHandle(hPort))
+							this.hPort = new IntPtr(-1);
 						this.ThreadException = new CommPortException("Failed to initialize COM port");
 					}
 				}
