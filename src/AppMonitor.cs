@@ -487,7 +487,7 @@ namespace AppMonitor
 
         private void HandleRxData(string RxData)
         {
-            if (textBox1.InvokeRequired)
+            if (tbTData.InvokeRequired)
             {
                 dHandleRxData InvokeHandle = new dHandleRxData(HandleRxData);
                 Invoke(InvokeHandle, RxData);
@@ -498,13 +498,13 @@ namespace AppMonitor
             switch (AppMonitorState)
             {
                 case 0: // LDU OP
-                    textBox1.AppendText("OP" + CurrentAddr.ToString() + "= ");
-                    textBox1.AppendText(RxData);
+                    tbTData.AppendText("OP" + CurrentAddr.ToString() + "= ");
+                    tbTData.AppendText(RxData);
                     break;
                 case 1: // LDU Identification
-                    textBox1.AppendText(", ID= ");
-                    textBox1.AppendText(RxData);
-                    textBox1.AppendText("\n");
+                    tbTData.AppendText(", ID= ");
+                    tbTData.AppendText(RxData);
+                    tbTData.AppendText("\n");
                     // Test for OP.Addr ID Text to isolate LDU from other units
                     int lduIdx = clbUnits.Items.Add(new ScanUnit(CurrentAddr, RxData));
 
@@ -530,16 +530,16 @@ namespace AppMonitor
                     }
                     break;
                 case 2: // The first answer for command in the command table.
-                    textBox1.AppendText("OP" + CurrentAddr.ToString() + "= ");
-                    textBox1.AppendText(RxData);
+                    tbTData.AppendText("OP" + CurrentAddr.ToString() + "= ");
+                    tbTData.AppendText(RxData);
                     if (RxData.Contains("OK"))
                     {
                         AppMonitorState++;
                     }
                     break;
                 case 3:
-                    textBox1.AppendText(", " + CurrentCmd.Cmd + "= ");
-                    textBox1.AppendText(RxData);
+                    tbTData.AppendText(", " + CurrentCmd.Cmd + "= ");
+                    tbTData.AppendText(RxData);
 
                     int find = RxData.IndexOf(CurrentCmd.RxPattern);
                     if (find >= 0)
@@ -560,7 +560,7 @@ namespace AppMonitor
                     {
                         LoggingData.Add("");
                     }
-                    textBox1.AppendText("\n");
+                    tbTData.AppendText("\n");
                     break;
             }
             RxEvent.Set();
@@ -622,7 +622,7 @@ namespace AppMonitor
                 sp.ReceivedEvent += new SerialReceivedEventHandler(sp_ReceivedEvent);
             }
             if (!sp.IsOpen) sp.Open();
-            textBox1.Clear();
+            tbTData.Clear();
             clbUnits.Items.Clear();
             StartTakeSample TakeSample = new StartTakeSample(CheckScan);
             TakeSample.BeginInvoke(new AsyncCallback(CheckScanCompleete), TakeSample);

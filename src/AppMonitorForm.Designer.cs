@@ -70,7 +70,7 @@ namespace AppMonitor
             this.lbCurrentAddr = new System.Windows.Forms.Label();
             this.splitContainer3 = new System.Windows.Forms.SplitContainer();
             this.clbUnits = new System.Windows.Forms.CheckedListBox();
-            this.textBox1 = new System.Windows.Forms.TextBox();
+            this.tbTData = new System.Windows.Forms.TextBox();
             this.menuStrip.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer1)).BeginInit();
             this.splitContainer1.Panel1.SuspendLayout();
@@ -437,7 +437,7 @@ namespace AppMonitor
             // 
             // splitContainer3.Panel2
             // 
-            this.splitContainer3.Panel2.Controls.Add(this.textBox1);
+            this.splitContainer3.Panel2.Controls.Add(this.tbTData);
             this.splitContainer3.Size = new System.Drawing.Size(341, 289);
             this.splitContainer3.SplitterDistance = 149;
             this.splitContainer3.TabIndex = 0;
@@ -453,16 +453,16 @@ namespace AppMonitor
             this.clbUnits.Size = new System.Drawing.Size(149, 289);
             this.clbUnits.TabIndex = 4;
             // 
-            // textBox1
+            // tbTData
             // 
-            this.textBox1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.textBox1.Location = new System.Drawing.Point(0, 0);
-            this.textBox1.Multiline = true;
-            this.textBox1.Name = "textBox1";
-            this.textBox1.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.textBox1.Size = new System.Drawing.Size(188, 289);
-            this.textBox1.TabIndex = 0;
-            this.textBox1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tbTData_KeyPress);
+            this.tbTData.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tbTData.Location = new System.Drawing.Point(0, 0);
+            this.tbTData.Multiline = true;
+            this.tbTData.Name = "tbTData";
+            this.tbTData.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.tbTData.Size = new System.Drawing.Size(188, 289);
+            this.tbTData.TabIndex = 0;
+            this.tbTData.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tbTData_KeyPress);
             // 
             // AppMonitorForm
             // 
@@ -521,7 +521,7 @@ namespace AppMonitor
         private Button btStop;
         private Button btPause;
         private Button btStart;
-        private TextBox textBox1;
+        private TextBox tbTData;
         private Label lbMeasuretime;
         private TextBox tbMeasuretime;
         private Label lbInterval;

@@ -195,7 +195,7 @@ namespace AppMonitor.Tests {
             Assert.AreEqual(new string[] { "[01]=LDU1:68 V1.0", "[02]=LDU2:69 V1.0", "[07]=LDU7:40 V1.0" },
                 units.Items.Cast<object>().Select(u => u.ToString()).ToArray());
             Assert.AreEqual(new int[] { 0, 1 }, units.CheckedIndices.Cast<int>().ToArray());
-            StringAssert.Contains("OP7= OK, ID= LDU7:40 V1.0", Get<TextBox>("textBox1").Text);
+            StringAssert.Contains("OP7= OK, ID= LDU7:40 V1.0", Get<TextBox>("tbTData").Text);
             Assert.AreEqual("127", Get<Label>("lbCurrentAddr").Text);
             StringAssert.Contains("<SerialSetting>COM1,38400</SerialSetting>", File.ReadAllText(Bus.ConfigurationPath));
         }
@@ -273,7 +273,7 @@ namespace AppMonitor.Tests {
             answered.Reset();
             MethodInfo keyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (char key in "OP2\r")
-                keyPress.Invoke(Get<TextBox>("textBox1"), new object[] { new KeyPressEventArgs(key) });
+                keyPress.Invoke(Get<TextBox>("tbTData"), new object[] { new KeyPressEventArgs(key) });
             Assert.IsTrue(Bus.WaitFor(() => answered.WaitOne(0), 5));
         }
 
