@@ -304,14 +304,14 @@ namespace AppMonitor
                 sp.ReceivedEvent += new SerialReceivedEventHandler(sp_ReceivedEvent);
                 sp.Open();
                 RecordTimeLeft = MyTime.Parse(tbMeasuretime.Text);
-                int char_per_msec = (int) Math.Round( (200000000.0 / (clbUnits.CheckedItems.Count * clbCmdList.CheckedItems.Count * sp.BaudRate)), MidpointRounding.AwayFromZero );
-                if (char_per_msec < 10000)
-                    char_per_msec = 10000;
+                int min_interval_ms = (int) Math.Round( (200000000.0 / (clbUnits.CheckedItems.Count * clbCmdList.CheckedItems.Count * sp.BaudRate)), MidpointRounding.AwayFromZero );
+                if (min_interval_ms < 10000)
+                    min_interval_ms = 10000;
 
                 TimeSpan interval_renew = TimeSpan.Parse( tbInterval.Text );
-                if ( interval_renew.TotalMilliseconds < (double) char_per_msec )
+                if ( interval_renew.TotalMilliseconds < min_interval_ms )
                 {
-                    interval_renew = TimeSpan.FromMilliseconds( (double) char_per_msec );
+                    interval_renew = TimeSpan.FromMilliseconds( min_interval_ms );
                 }
                 int interval = (int) interval_renew.TotalMilliseconds;
 
