@@ -465,7 +465,7 @@ namespace AppMonitor
                     {
                         byte b = rxdata[i];
 
-                        if (b == (byte)0x0d || b == (byte)0x0A)
+                        if (b == 0x0d || b == 0x0A)
                         {
                             if (RxBuffer.Length > 0)
                             {

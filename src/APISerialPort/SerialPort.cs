@@ -508,7 +508,7 @@ namespace APISerialPort {
 
         public int DataBits {
             get {
-                return (int)this.dcb.ByteSize;
+                return this.dcb.ByteSize;
             }
 
             set {

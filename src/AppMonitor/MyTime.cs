@@ -152,8 +152,8 @@ namespace AppMonitor {
             int hours, total_mins, mins, secs;
             hours = (int)(time / 3600);
             total_mins = (int)(time % 3600);
-            mins = (int)(total_mins / 60);
-            secs = (int)(total_mins % 60);
+            mins = total_mins / 60;
+            secs = total_mins % 60;
             sb.Append(hours.ToString("D2"));
             sb.Append(':');
             sb.Append(mins.ToString("D2"));
