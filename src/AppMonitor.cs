@@ -87,8 +87,7 @@ namespace AppMonitor
             String[] CommandStrs = CommandSetting.InnerText.Split( new char[] { ',' } );
 
             DirectoryInfo dir = new DirectoryInfo(System.Windows.Forms.Application.StartupPath);
-            FileInfo[] Files = dir.GetFiles();
-            foreach (FileInfo fIn in Files)
+            foreach (FileInfo fIn in dir.GetFiles())
             {
                 if (fIn.Extension.Equals(".dll") || fIn.Extension.Equals(".exe"))
                 {
@@ -99,8 +98,7 @@ namespace AppMonitor
                             Tockens[0] += @"." + Tockens[j];
 
                         Assembly asm = Assembly.Load(Tockens[0]);
-                        Type[] Types = asm.GetTypes();
-                        foreach (Type T in Types)
+                        foreach (Type T in asm.GetTypes())
                         {
                             if (T.BaseType != null && T.BaseType.FullName.Equals("AppMonitor.Command"))
                             { 
@@ -489,8 +487,7 @@ namespace AppMonitor
         {
             if (tbTData.InvokeRequired)
             {
-                dHandleRxData InvokeHandle = new dHandleRxData(HandleRxData);
-                Invoke(InvokeHandle, RxData);
+                Invoke(new dHandleRxData(HandleRxData), RxData);
                 return;
             }
 
