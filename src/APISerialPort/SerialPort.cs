@@ -442,7 +442,7 @@ namespace APISerialPort {
 					m_CommAPI.SetCommMask(hPort, CommEventFlags.ALLPC);
 				}
 
-				if (m_CommAPI.ReadFile(hPort, readBuffer, 1024, ref dwBytesRead, IntPtr.Zero)) 
+				if (m_CommAPI.ReadFile(hPort, readBuffer, readBuffer.Length, ref dwBytesRead, IntPtr.Zero)) 
 				{
 					if (dwBytesRead > 0) 
 					{
