@@ -621,8 +621,8 @@ namespace AppMonitor
             if (!sp.IsOpen) sp.Open();
             tbTData.Clear();
             clbUnits.Items.Clear();
-            StartTakeSample TakeSample = new StartTakeSample(CheckScan);
-            TakeSample.BeginInvoke(new AsyncCallback(CheckScanCompleete), TakeSample);
+            StartTakeSample Scan = new StartTakeSample(CheckScan);
+            Scan.BeginInvoke(new AsyncCallback(CheckScanCompleete), Scan);
             btCheck.Enabled = false;
         }
 
